@@ -14,7 +14,7 @@ namespace Valheim_ParrySense
         {
             Prepare(player);
             // The offset carries modifiers other than food into the forecast, held constant.
-            return raw(player, seconds) + s_offset;
+            return RawMaxHealth(player, seconds) + s_offset;
         }
 
         /// <summary>
@@ -28,7 +28,7 @@ namespace Valheim_ParrySense
             if (player.GetMaxHealth() <= threshold) return 0f;
             if (Game.m_foodRate <= 0f) return float.PositiveInfinity;
             // Still above the threshold when the last food runs out, so it never drops below.
-            if (raw(player, s_horizon) + s_offset > threshold) return float.PositiveInfinity;
+            if (RawMaxHealth(player, s_horizon) + s_offset > threshold) return float.PositiveInfinity;
 
             float lo = 0f;
             float hi = s_horizon;
@@ -37,8 +37,8 @@ namespace Valheim_ParrySense
             for (int i = 0; i < 30; i++)
             {
                 float mid = (lo + hi) * 0.5f;
-                // Bisection relies on raw falling as time passes.
-                if (raw(player, mid) + s_offset > threshold) lo = mid;
+                // Bisection relies on RawMaxHealth falling as time passes.
+                if (RawMaxHealth(player, mid) + s_offset > threshold) lo = mid;
                 else hi = mid;
             }
             return hi;
@@ -55,7 +55,7 @@ namespace Valheim_ParrySense
             // the same player.
             if (s_frame == Time.frameCount) return;
             s_frame = Time.frameCount;
-            s_offset = player.GetMaxHealth() - raw(player, 0f);
+            s_offset = player.GetMaxHealth() - RawMaxHealth(player, 0f);
             float longest = 0f;
             foreach (Player.Food food in player.GetFoods())
                 longest = Mathf.Max(longest, food.m_time);
@@ -63,10 +63,10 @@ namespace Valheim_ParrySense
         }
 
         /// <summary>
-        /// raw is the maximum health from base and food when seconds have passed,
+        /// RawMaxHealth is the maximum health from base and food when seconds have passed,
         /// ignoring any other modifier.
         /// </summary>
-        static float raw(Player player, float seconds)
+        static float RawMaxHealth(Player player, float seconds)
         {
             float value = player.GetBaseFoodHP();
             float used = seconds * Game.m_foodRate;
