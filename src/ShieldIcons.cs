@@ -91,9 +91,8 @@ namespace Valheim_ParrySense
             for (int y = 0; y < Inner; y++)
                 for (int x = 0; x < Inner; x++)
                 {
-                    // Samples pixel centres, and the 64 here must equal Inner. Any source size is
-                    // resampled to 64 × 64.
-                    Color p = copy.GetPixelBilinear((x + 0.5f) / 64f, (y + 0.5f) / 64f);
+                    // Samples pixel centres. Any source size is resampled to 64 × 64.
+                    Color p = copy.GetPixelBilinear((x + 0.5f) / Inner, (y + 0.5f) / Inner);
                     // Grey from luminance, kept bright enough to be tinted.
                     float luma = p.r * 0.299f + p.g * 0.587f + p.b * 0.114f;
                     // Black maps to 0.3, so dark parts still show the tint.
