@@ -56,7 +56,7 @@ namespace Valheim_ParrySense
 
             HitData.DamageModifiers bodyModifiers = player.GetDamageModifiers();
             float bodyArmor = player.GetBodyArmor();
-            float staggerMultiplier = player.m_staggerDamageFactor;
+            float staggerFactor = player.m_staggerDamageFactor;
 
             for (int i = 0; i < s_hits.Count; i++)
             {
@@ -69,10 +69,10 @@ namespace Valheim_ParrySense
                     verdict.WorstAttack = s_names[i];
                 }
                 // The player is staggered once the damage reaches max health times the stagger factor.
-                float blockHealth = staggerMultiplier > 0f ? blocked / staggerMultiplier : 0f;
+                float blockHealth = staggerFactor > 0f ? blocked / staggerFactor : 0f;
                 // For example 40 stagger with a factor of 0.4 needs 100 maximum health. A factor
                 // of 0 or less yields 0.
-                float parryHealth = staggerMultiplier > 0f ? parried / staggerMultiplier : 0f;
+                float parryHealth = staggerFactor > 0f ? parried / staggerFactor : 0f;
                 // Both start at 0 from the default verdict and keep the largest need across all
                 // hits.
                 verdict.BlockHealth = Mathf.Max(verdict.BlockHealth, blockHealth);
